@@ -1,0 +1,9 @@
+namespace TerrainPrototype {
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class GameViewport {
+        public GameViewport() {
+        }
+    }
+}
