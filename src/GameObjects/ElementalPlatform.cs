@@ -10,6 +10,7 @@ namespace TerrainPrototype.GameObjects
     /// changes which texture each element shows.
     /// </summary>
     enum ElementalMode { EARTH_MODE, FIRE_MODE, WATER_MODE, AIR_MODE }//Type of element
+    enum MOVABLE_STATE { REST, HORIZONTAL, VERTICAL }//whether the platform is at rest or being moved
 
     class ElementalPlatform : GameObject//set up basically the same as the crates just with a different texture
     {
@@ -21,6 +22,8 @@ namespace TerrainPrototype.GameObjects
         /// </summary>
         public MOVABLE_STATE movState { get; set; }//determines if the platform is not currently being moved, moving horizontally, or vertically
         public bool inverted { get; set; }//determins if the platform is right side up or upside down
+        public Vector3 direction;//direction the platform is being pushed or pulled in
+        public Vector3 initPosition;//position the platform started at
         #endregion
 
         #region
