@@ -56,7 +56,7 @@ namespace Animation
         public void Draw(GameTime gameTime)
         {
             AnimationController playing = BonePoses.Count > 0 ? BonePoses[0].CurrentAnimation : null;
-            string note = playing == null ? "" : " clip " + playing.Clip.Name + " time " + Renderer.Format(playing.Time);
+            string note = playing == null ? "" : " clip " + playing.Clip.Name + " time=" + Renderer.Format(playing.Time);
             foreach (ModelMesh mesh in Model.Meshes)
             {
                 foreach (BasicEffect effect in mesh.Effects) effect.World = World;

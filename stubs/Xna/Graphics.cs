@@ -139,7 +139,7 @@ namespace Microsoft.Xna.Framework.Graphics
                 if (i < previous.Length && EqualityComparer<T>.Default.Equals(previous[i], data[i])) continue;
                 object vertex = data[i];
                 string position = vertex is VertexPositionNormalTexture ? Renderer.Format(((VertexPositionNormalTexture)vertex).Position) : Renderer.Format(vertex);
-                Console.Out.WriteLine("frame " + Renderer.Frame + " vertex " + i + " position " + position);
+                Console.Out.WriteLine("frame " + Renderer.Frame + " vertex " + i + " position=" + position);
             }
             uploaded = data.Clone();
         }

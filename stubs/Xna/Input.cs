@@ -55,7 +55,7 @@ namespace Microsoft.Xna.Framework.Input
         {
             Vector2 speeds = new Vector2(leftMotor, rightMotor);
             if (!speeds.Equals(StandardInput.vibration[(int)playerIndex]))
-                Console.Out.WriteLine("pad " + ((int)playerIndex + 1) + " vibration " + Renderer.Format(leftMotor) + "," + Renderer.Format(rightMotor));
+                Console.Out.WriteLine("frame " + Renderer.Frame + " pad " + ((int)playerIndex + 1) + " vibration " + Renderer.Format(leftMotor) + "," + Renderer.Format(rightMotor));
             StandardInput.vibration[(int)playerIndex] = speeds;
             return true;
         }

@@ -1,0 +1,88 @@
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using TerrainPrototype.GameObjects;
+using Xunit;
+using static TerrainPrototype.Tests.GameRun;
+
+namespace TerrainPrototype.Tests
+{
+    /// <summary>
+    /// The rules that the jobs rest on: terrain collision heights, the boulder's ground test, and
+    /// the first-person camera.
+    /// </summary>
+    public class RuleTests
+    {
+        [Fact]
+        public void CollisionHeightsBetweenHeightmapPixelsAverageTheTwoOneAxisRamps()
+        {
+            // slope.png is 4x4, pixel (row i, column k) = 8*i + 16*k; rows run along X.
+            Terrain terrain = new Terrain();
+            typeof(Terrain).GetField("heightMap", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(terrain, new ContentManager(null).Load<Texture2D>("slope"));
+            typeof(Terrain).GetMethod("createTerrain", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(terrain, new object[] { new GraphicsDeviceManager(new Game1()) });
+
+            Assert.Equal(32, terrain.collisionMapSize);
+            Assert.Equal(40f, terrain.collisionHeightData[8, 16]);   // at pixel (1, 2)
+            Assert.Equal(42f, terrain.collisionHeightData[12, 16]);  // halfway to (2, 2): a quarter of the rise of 8
+            Assert.Equal(44f, terrain.collisionHeightData[8, 20]);   // halfway to (1, 3): a quarter of 16
+            Assert.Equal(46f, terrain.collisionHeightData[12, 20]);  // halfway along both
+            Assert.Equal(60f, terrain.collisionHeightData[28, 20]);  // last row: only the Z ramp
+            Assert.Equal(72f, terrain.collisionHeightData[31, 31]);  // far corner: flat
+        }
+
+        [Fact]
+        public void BoulderStopsOnTheGroundInsideTheGridButNotOverIndexZero()
+        {
+            float[,] ground = new float[8, 8];
+            ground[2, 5] = 8;
+            ground[0, 5] = 8;
+
+            Particle dropped = new Particle(new Vector3(2.5f, 30, 5.5f), new Vector3(0, 1, 0));
+            Assert.True(dropped.Update(8, ground));
+            Assert.True(dropped.Update(8, ground));
+            Assert.True(dropped.isMoving);
+            Assert.True(dropped.Update(8, ground));  // y 8 meets the ground
+            Assert.False(dropped.isMoving);
+            Assert.True(dropped.Update(8, ground));
+            Assert.Equal(new Vector3(2.5f, 8, 5.5f), dropped.Position);
+            Assert.Equal(new Vector3(0, -1, 0), dropped.MoveDirection);
+
+            Particle overEdge = new Particle(new Vector3(0.5f, 30, 5.5f), new Vector3(0, 1, 0));
+            for (int i = 0; i < 10; i++) Assert.True(overEdge.Update(8, ground));
+            Assert.True(overEdge.isMoving);
+            Assert.True(overEdge.Position.Y < 0);
+        }
+
+        [Fact]
+        public void FirstPersonCameraTurnsItsReferenceAroundTheEyeAndMovesLevelWhenClamped()
+        {
+            float down = 0.5f;
+            Camera clamped = new Camera(CAM_MODE.FIRST_PERSON, 0, 40, 0);
+            clamped.setYClamp(true);
+            Camera free = new Camera(CAM_MODE.FIRST_PERSON, 0, 40, 0);
+            foreach (Camera camera in new[] { clamped, free })
+            {
+                camera.rotate(down, 0);
+                Near(new[] { 0f, 40f, 0f }, Xyz(camera.CameraPosition));
+                Near(new[] { 0f, 40 - (float)Math.Sin(down), (float)Math.Cos(down) }, Xyz(camera.ReferencePosition));
+                camera.move(-3);
+            }
+
+            Near(new[] { 0f, 40f, 3 * (float)Math.Cos(down) }, Xyz(clamped.CameraPosition));
+            Near(new[] { 0f, 40 - 3 * (float)Math.Sin(down), 3 * (float)Math.Cos(down) }, Xyz(free.CameraPosition));
+            Near(new[] { 0f, -(float)Math.Sin(down), (float)Math.Cos(down) }, Xyz(clamped.ReferencePosition - clamped.CameraPosition));
+
+            clamped.move(3, 0);  // strafe: eye and reference shift together
+            Near(new[] { 3f, 40f, 3 * (float)Math.Cos(down) }, Xyz(clamped.CameraPosition));
+            Near(new[] { 0f, -(float)Math.Sin(down), (float)Math.Cos(down) }, Xyz(clamped.ReferencePosition - clamped.CameraPosition));
+        }
+
+        static float[] Xyz(Vector3 v)
+        {
+            return new[] { v.X, v.Y, v.Z };
+        }
+    }
+}
