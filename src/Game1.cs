@@ -338,6 +338,11 @@ namespace TerrainPrototype
 
             float playerSpeed = 3.0f;
 
+            // Rumble is cleared every frame before the triggers are read again, so vibration lasts
+            // only while a trigger stays held. Every player index other than 0 maps to controller
+            // Two.
+            GamePad.SetVibration(playerIndex == 0 ? PlayerIndex.One : PlayerIndex.Two, 0, 0);
+
             // PC controls are special controls - 0 :(
             if (playerIndex == 0)
             {
@@ -377,11 +382,6 @@ namespace TerrainPrototype
             //allows the game to exit if back pressed on the controller
             if (gamePadState.Buttons.Back == ButtonState.Pressed)
                 this.Exit();
-
-            // Rumble is cleared every frame before the triggers are read again, so vibration lasts
-            // only while a trigger stays held. Every player index other than 0 maps to controller
-            // Two.
-            GamePad.SetVibration(playerIndex == 0 ? PlayerIndex.One : PlayerIndex.Two, 0, 0);
 
             // update player's camera.
             player[playerIndex].camera.Copy(cloneCamera);

@@ -18,7 +18,9 @@ namespace TerrainPrototype.Tests
             {
                 string[] drawn = trace.Frame(frame);
                 Assert.Single(drawn, line => line.Contains("viewport 0,0,800,600 effect Shaders/HeatShading technique Gooch primitives 7938"));
-                Assert.Single(drawn, line => line.Contains("viewport 0,0,800,600 effect BasicEffect model _models/skySphere"));
+                // The dome turns (its World changes each frame) in place at the map's centre.
+                string sky = drawn.Single(line => line.Contains("viewport 0,0,800,600 effect BasicEffect model _models/skySphere"));
+                Near(new[] { 256f, 0f, 256f }, sky.Value("World"));
             }
             Assert.Empty(trace.Frame(4));
             Assert.DoesNotContain("exit", trace);

@@ -80,6 +80,27 @@ namespace TerrainPrototype.Tests
             Near(new[] { 0f, -(float)Math.Sin(down), (float)Math.Cos(down) }, Xyz(clamped.ReferencePosition - clamped.CameraPosition));
         }
 
+        [Fact]
+        public void RaisingGroundWhileTheViewRunsOffTheFarEdgeRaisesNothingAndTheGameRuns()
+        {
+            // From (30, 40, 450) looking along +Z, the march reaches z 512, the map's size.
+            string[] trace = Play(Enumerable.Repeat("A", 10).Concat(Enumerable.Repeat("W", 150)).Concat(new[] { "Space", "" }).ToArray());
+
+            Near(new[] { 30f, 40f, 450f }, trace.Eye(160));
+            Assert.NotEmpty(trace.Frame(162));
+            Assert.DoesNotContain(trace, line => line.Contains(" vertex "));
+        }
+
+        [Fact]
+        public void PadRumblesWhileItsTriggerRaisesGroundAndStopsTheFrameAfterRelease()
+        {
+            string[] trace = Play("pad1 pad1.RightTrigger=1", "pad1 pad1.RightTrigger=1", "pad1 pad1.RightTrigger=1", "pad1");
+
+            for (int frame = 1; frame <= 4; frame++)
+                Assert.Equal(frame < 4 ? "pad 1 vibration 0,1" : "pad 1 vibration 0,0",
+                    trace.Frame(frame).Last(line => line.Contains(" vibration ")).Substring(("frame " + frame + " ").Length));
+        }
+
         static float[] Xyz(Vector3 v)
         {
             return new[] { v.X, v.Y, v.Z };

@@ -18,9 +18,9 @@ namespace TerrainPrototype.GameObjects
 
         public override void Draw(Matrix matView, Matrix matProjection)
         {
-            // Translation is applied before the Y rotation, so a non-zero position makes the dome
-            // orbit the origin as rotation.Y changes rather than spin in place.
-            matrix = Matrix.CreateScale(scale) * Matrix.CreateTranslation(position) * Matrix.CreateRotationY(rotation.Y);
+            // Translation is applied after the Y rotation, so the dome spins in place about its
+            // position as rotation.Y changes.
+            matrix = Matrix.CreateScale(scale) * Matrix.CreateRotationY(rotation.Y) * Matrix.CreateTranslation(position);
 
             foreach (ModelMesh mesh in model.Meshes)
             {

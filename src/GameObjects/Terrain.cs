@@ -314,10 +314,10 @@ namespace TerrainPrototype.GameObjects {
             for (int i = 0; i < this.range; i++) {
                 tempPosition += lookDirection;
 
-                // The upper test uses >, so a coordinate exactly equal to size*scaleFactor passes
-                // and indexes one past the collision array.
-                if (tempPosition.X < 0 || tempPosition.X > this.vertexMapSize * this.scaleFactor ||
-                    tempPosition.Z > this.vertexMapSize * this.scaleFactor || tempPosition.Z < 0) {
+                // A coordinate of size*scaleFactor or more is off the collision array, as in the
+                // other bounds tests.
+                if (tempPosition.X < 0 || tempPosition.X >= this.vertexMapSize * this.scaleFactor ||
+                    tempPosition.Z >= this.vertexMapSize * this.scaleFactor || tempPosition.Z < 0) {
                     // Off-map steps are skipped rather than ending the march, so a ray can
                     // re-enter the map.
                     continue;
