@@ -40,8 +40,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectPass
     {
-        internal readonly string Name;
-        internal EffectPass(string name) { Name = name; }
         public void Begin() { }
         public void End() { }
     }
@@ -87,8 +85,8 @@ namespace Microsoft.Xna.Framework.Graphics
             foreach (Match technique in Regex.Matches(text, @"\btechnique\s+(\w+)\s*\{"))
             {
                 EffectTechnique read = new EffectTechnique(technique.Groups[1].Value);
-                foreach (Match pass in Regex.Matches(ContentManager.Block(text, technique.Index + technique.Length), @"\bpass\s+(\w+)"))
-                    read.Passes.Add(new EffectPass(pass.Groups[1].Value));
+                foreach (Match pass in Regex.Matches(ContentManager.Block(text, technique.Index + technique.Length), @"\bpass\s+\w+"))
+                    read.Passes.Add(new EffectPass());
                 effect.Techniques.all.Add(read);
             }
             effect.CurrentTechnique = effect.Techniques.all.FirstOrDefault();
@@ -207,7 +205,7 @@ namespace Microsoft.Xna.Framework.Content
                 Color[] pixels = new Color[image.Width * image.Height];
                 for (int i = 0; i < pixels.Length; i++)
                     pixels[i] = new Color(image.Data[4 * i], image.Data[4 * i + 1], image.Data[4 * i + 2], image.Data[4 * i + 3]);
-                asset = new Texture2D(assetName, image.Width, image.Height, pixels);
+                asset = new Texture2D(assetName, image.Height, pixels);
             }
             else
             {

@@ -27,8 +27,7 @@ namespace Microsoft.Xna.Framework
 
     public class GameComponent
     {
-        protected Game Game { get; private set; }
-        public GameComponent(Game game) { Game = game; }
+        public GameComponent(Game game) { }
         public virtual void Update(GameTime gameTime) { }
     }
 

@@ -8,12 +8,12 @@ using System.Text;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public enum CullMode { None, CullClockwiseFace, CullCounterClockwiseFace }
-    [Flags] public enum ClearOptions { Target = 1, DepthBuffer = 2, Stencil = 4 }
+    public enum CullMode { None }
+    [Flags] public enum ClearOptions { Target = 1, DepthBuffer = 2 }
     public enum PrimitiveType { TriangleList }
     public enum ResourceUsage { None }
     public enum ResourceManagementMode { Automatic }
-    public enum IndexElementSize { SixteenBits, ThirtyTwoBits }
+    public enum IndexElementSize { ThirtyTwoBits }
     public enum SurfaceFormat { Color }
     public enum MultiSampleType { None }
     public enum SpriteBlendMode { None }
@@ -155,13 +155,11 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         readonly Color[] pixels;
         internal readonly string Name;
-        public int Width { get; private set; }
         public int Height { get; private set; }
 
-        internal Texture2D(string name, int width, int height, Color[] pixels)
+        internal Texture2D(string name, int height, Color[] pixels)
         {
             Name = name;
-            Width = width;
             Height = height;
             this.pixels = pixels;
         }
@@ -186,7 +184,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format,
             MultiSampleType multiSampleType, int multiSampleQuality) : this(graphicsDevice, width, height, numberLevels, format) { }
 
-        public Texture2D GetTexture() { return new Texture2D("RenderTarget2D", width, height, new Color[width * height]); }
+        public Texture2D GetTexture() { return new Texture2D("RenderTarget2D", height, new Color[width * height]); }
     }
 
     public class SpriteBatch : IDisposable
