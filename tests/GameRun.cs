@@ -35,6 +35,11 @@ namespace TerrainPrototype.Tests
             return written.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
         }
 
+        public static string[] Repeat(string line, int count)
+        {
+            return Enumerable.Repeat(line, count).ToArray();
+        }
+
         public static string[] Frame(this string[] trace, int frame)
         {
             return trace.Where(line => line.StartsWith("frame " + frame + " ")).ToArray();
@@ -50,10 +55,13 @@ namespace TerrainPrototype.Tests
         /// <summary>The value that the lines containing what set last, up to the end of frame.</summary>
         public static float[] Last(this string[] trace, string what, string name, int frame)
         {
+            // The trace is in frame order, so one pass up to the end of frame is enough.
             float[] last = null;
-            for (int f = 1; f <= frame; f++)
-                foreach (string line in trace.Frame(f).Where(l => l.Contains(what)))
-                    last = line.Value(name) ?? last;
+            foreach (string line in trace.Where(l => l.StartsWith("frame ")))
+            {
+                if (int.Parse(line.Split(' ')[1]) > frame) break;
+                if (line.Contains(what)) last = line.Value(name) ?? last;
+            }
             return last;
         }
 

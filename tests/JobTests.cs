@@ -26,11 +26,6 @@ namespace TerrainPrototype.Tests
             Assert.DoesNotContain("exit", trace);
         }
     
-        static string[] Repeat(string line, int count)
-        {
-            return Enumerable.Repeat(line, count).ToArray();
-        }
-
         static float[] Vertex(string[] trace, int frame, int index)
         {
             return trace.Frame(frame).Single(line => line.Contains(" vertex " + index + " ")).Value("position");

@@ -84,7 +84,7 @@ namespace TerrainPrototype.Tests
         public void RaisingGroundWhileTheViewRunsOffTheFarEdgeRaisesNothingAndTheGameRuns()
         {
             // From (30, 40, 450) looking along +Z, the march reaches z 512, the map's size.
-            string[] trace = Play(Enumerable.Repeat("A", 10).Concat(Enumerable.Repeat("W", 150)).Concat(new[] { "Space", "" }).ToArray());
+            string[] trace = Play(Repeat("A", 10).Concat(Repeat("W", 150)).Concat(new[] { "Space", "" }).ToArray());
 
             Near(new[] { 30f, 40f, 450f }, trace.Eye(160));
             Assert.NotEmpty(trace.Frame(162));
