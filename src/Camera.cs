@@ -15,9 +15,9 @@ namespace TerrainPrototype {
         public mVector V = new mVector(); // 3rd person: V points out from  viewer's top of head,
         //  1st person: V points straight up
         public mVector N = new mVector(); // 3rd person: N points from viewer's eyes into scene via direct line,
-        //  1st person: N points from camera to reference point
+        //  1st person: N points from reference point to camera, so the view runs along -N
         public Vector3 CameraPosition = new Vector3(0, 0, 0); // location of camera  
-        public Vector3 ReferencePosition = new Vector3(0, 0, 0); // 1st person: N = vector from camera to reference pt.
+        public Vector3 ReferencePosition = new Vector3(0, 0, 0); // 1st person: N = vector from reference pt. to camera
         #endregion
 
         #region INITIALIZATION
@@ -49,8 +49,8 @@ namespace TerrainPrototype {
 
             // set up starting camera position vectors
             position(x, y, z);
-            // The reference point starts one unit along +Z, so N begins as (0, 0, 1) rather than a
-            // zero vector.
+            // The reference point starts one unit along +Z, so N begins one unit long, as (0, 0, -1)
+            // in first person (matching its angles) and (0, 0, 1) otherwise, not as a zero vector.
             setReferencePoint(x, y, z + 1);
         }
         public void setYClamp(bool yclamp) {
@@ -64,8 +64,9 @@ namespace TerrainPrototype {
         public void setReferencePoint(float x, float y, float z) {
             ReferencePosition = new Vector3(x, y, z);
             // N is recomputed from the current CameraPosition, so call position before
-            // setReferencePoint or N points from the old spot.
-            this.N.vector = new Vector3(x, y, z) - this.CameraPosition;
+            // setReferencePoint or N points from the old spot. In first person it points back at
+            // the camera, as rotate places the reference point at CameraPosition - N.
+            this.N.vector = mode == CAM_MODE.FIRST_PERSON ? this.CameraPosition - ReferencePosition : ReferencePosition - this.CameraPosition;
         }
         /// <summary>
         /// V is turned only by phiY, so horizontal turns leave the up vector alone.

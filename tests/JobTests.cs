@@ -87,6 +87,11 @@ namespace TerrainPrototype.Tests
                 .Concat(new[] { "pad1 mouse=400,100", "pad1 LeftButton mouse=400,580", "pad1 pad1.RightShoulder" }).Concat(Repeat("pad1", 15)).ToArray());
             const string boulder = "technique FireBoulder model _models/boulder";
 
+            // Walking forward from the first frame and throwing on the second, it still flies ahead.
+            string[] walking = Play("pad1 W", "pad1 W Tab", "pad1", "pad1");
+            Near(new[] { 0f, 40f, 3f }, walking.Eye(1));
+            Near(new[] { 0f, 40f, 22f }, walking.Last(boulder, "boulderPlayerPosition", 4));
+
             Near(new[] { 30f, 40f, 10f }, trace.Last(boulder, "boulderPlayerPosition", 11));
             Near(new[] { 30f, 40f, 22f }, trace.Last(boulder, "boulderPlayerPosition", 14));
             Near(new[] { 30f, 40f, 1000f }, trace.Last(boulder, "boulderPlayerPosition", 177));
