@@ -57,8 +57,8 @@ namespace TerrainPrototype.Tests
         public void EarthModeRaisesAndLowersTheVertexTheViewMeetsAndNothingWhenLookingLevel()
         {
             // Looking down 0.8 radian from (3, 40, 0), the ray meets the ground near z 39: vertex 4.
-            string[] trace = Play("pad1 A Space", "pad1 mouse=400,100", "pad1 LeftButton mouse=400,580",
-                "pad1 Space", "pad1 pad1.RightTrigger=1", "pad1 LeftShift", "pad1 pad1.LeftTrigger=0.5", "pad1");
+            string[] trace = Play(new[] { "pad1 A Space", "pad1 mouse=400,100", "pad1 LeftButton mouse=400,580",
+                "pad1 Space", "pad1 pad1.RightTrigger=1", "pad1 LeftShift", "pad1 pad1.LeftTrigger=0.5", "pad1" }.Concat(Repeat("pad1 W", 15)).ToArray());
 
             for (int frame = 1; frame <= 4; frame++)
                 Assert.DoesNotContain(trace.Frame(frame), line => line.Contains(" vertex "));
@@ -66,6 +66,8 @@ namespace TerrainPrototype.Tests
             Assert.Equal(new[] { 0f, 15f, 4f }, Vertex(trace, 6, 4));
             Assert.Equal(new[] { 0f, 10f, 4f }, Vertex(trace, 7, 4));
             Assert.Equal(new[] { 0f, 5f, 4f }, Vertex(trace, 8, 4));
+            // Walking up to that vertex, the eye climbs by half its rise of 5.
+            Near(new[] { 3f, 42.5f, 31.352f }, trace.Eye(23));
         }
     
         [Fact]

@@ -15,9 +15,9 @@ namespace TerrainPrototype.Tests
     public class RuleTests
     {
         [Fact]
-        public void CollisionHeightsBetweenHeightmapPixelsAverageTheTwoOneAxisRamps()
+        public void CollisionHeightsBetweenHeightmapPixelsFollowTheMeshTrianglesWithNoStepAtTheirBorders()
         {
-            // slope.png is 4x4, pixel (row i, column k) = 8*i + 16*k; rows run along X.
+            // slope.png is 4x4, pixel (row i, column k) = 8*i + 16*k but (2, 3) = 80; rows run along X.
             Terrain terrain = new Terrain();
             typeof(Terrain).GetField("heightMap", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(terrain, new ContentManager(null).Load<Texture2D>("slope"));
@@ -26,10 +26,13 @@ namespace TerrainPrototype.Tests
 
             Assert.Equal(32, terrain.collisionMapSize);
             Assert.Equal(40f, terrain.collisionHeightData[8, 16]);   // at pixel (1, 2)
-            Assert.Equal(42f, terrain.collisionHeightData[12, 16]);  // halfway to (2, 2): a quarter of the rise of 8
-            Assert.Equal(44f, terrain.collisionHeightData[8, 20]);   // halfway to (1, 3): a quarter of 16
-            Assert.Equal(46f, terrain.collisionHeightData[12, 20]);  // halfway along both
-            Assert.Equal(60f, terrain.collisionHeightData[28, 20]);  // last row: only the Z ramp
+            Assert.Equal(44f, terrain.collisionHeightData[12, 16]);  // halfway to (2, 2) at 48
+            Assert.Equal(48f, terrain.collisionHeightData[8, 20]);   // halfway to (1, 3) at 56
+            Assert.Equal(52f, terrain.collisionHeightData[12, 18]);  // on triangle (1, 2), (2, 2), (2, 3)
+            Assert.Equal(54f, terrain.collisionHeightData[10, 20]);  // on triangle (1, 2), (1, 3), (2, 3)
+            Assert.Equal(63f, terrain.collisionHeightData[15, 20]);
+            Assert.Equal(64f, terrain.collisionHeightData[16, 20]);  // halfway from (2, 2) to (2, 3): no step
+            Assert.Equal(64f, terrain.collisionHeightData[28, 20]);  // last row: only the Z ramp
             Assert.Equal(72f, terrain.collisionHeightData[31, 31]);  // far corner: flat
         }
 

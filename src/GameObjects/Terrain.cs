@@ -185,20 +185,21 @@ namespace TerrainPrototype.GameObjects {
 
             // Continuing the example...  We 'climb' the 10 x 10 grid by assuming... that we get to 0 to 1 by DeltaX = 0.1
             // We also traverse the 10 x 10 grid by assuming that we get to 0 to 2 by DeltaY = 0.1
-            // The assignment then becomes an exercise in average values --- calculates the height at 0.1, 0 by average of 0 and 1
-            // Calculates the height at 0, 0.1 by taking the average of 0 and 2 
-            // Sets the height value for the 10 x 10 grid at 0.1, 0.1 by taking the average of the two values calculted above!
-            // --> Thus accounting for all four of the values above. 
+            // The height at 0.1, 0 lies on the ramp from 0 to 1, the height at 0, 0.1 on the ramp from 0 to 2,
+            // and inside the square it follows the mesh's two triangles, split along the diagonal from 0 to 3
+            // --> Thus accounting for all four of the values above, with no step at the squares' borders.
             int i2 = 0; int q;
-            float d1, d2, cd1, cd2, a1, a2;
+            float d1, d2, d3, cd1, cd2, a1, a2;
             for (int i = 0; i < vertexMapSize; i++) { // x
                 q = 0;
                 for (; q < vertexMapSize; q++) { // z
-                    d1 = 0.0f; d2 = 0.0f;
+                    d1 = 0.0f; d2 = 0.0f; d3 = 0.0f;
                     // if we are at a normal point in our heightmap
                     if (i != vertexMapSize - 1 && q != vertexMapSize - 1) {
                         d1 = this.vertexHeightData[i + 1, q] - this.vertexHeightData[i, q];
                         d2 = this.vertexHeightData[i, q + 1] - this.vertexHeightData[i, q];
+                        // how far the far corner sits off the plane of the other three
+                        d3 = this.vertexHeightData[i + 1, q + 1] - this.vertexHeightData[i + 1, q] - d2;
                     }
                     // if we're on the outer edge of the terrain (the outer "corner" has no neighbours)
                     else if (i != vertexMapSize - 1 || q != vertexMapSize - 1) {
@@ -213,10 +214,11 @@ namespace TerrainPrototype.GameObjects {
                             cd1 = (float)i2 / scaleFactor; cd2 = (float)q2 / scaleFactor;
                             a1 = this.vertexHeightData[i, q] + cd1 * d1;
                             a2 = this.vertexHeightData[i, q] + cd2 * d2;
-                            // Each cell averages the two one-axis ramps; for h = 0, d1 = 1, d2 = 2
-                            // at (0.5, 0.5) the value is (0.5 + 1) / 2 = 0.75.
+                            // Each cell adds both one-axis ramps, plus the far corner's share on the
+                            // mesh triangle it lies in; for h = 0, d1 = 1, d2 = 2, d3 = 0 at (0.5, 0.5)
+                            // the value is 0.5 + 1 = 1.5.
                             this.collisionHeightData[i * scaleFactor + i2, q * scaleFactor + q2] =
-                                (a1 + a2) / 2;
+                                a1 + a2 - this.vertexHeightData[i, q] + Math.Min(cd1, cd2) * d3;
                         }
                     }
                 }
@@ -323,8 +325,8 @@ namespace TerrainPrototype.GameObjects {
                     continue;
                 }
 
-                // Collision heights stay as built; raised vertices do not change what later rays
-                // hit.
+                // Collision heights rise and fall with the vertices, so later rays hit the changed
+                // ground.
                 if (tempPosition.Y < this.collisionHeightData[(int)tempPosition.X, (int)tempPosition.Z]) {
                     // Dividing by scaleFactor maps the world hit point back to the nearest lower
                     // mesh vertex.
@@ -337,6 +339,14 @@ namespace TerrainPrototype.GameObjects {
             if (objI >= 0) {
                 // Modify the terrain, adjust as needed.
                 vertexHeightData[objI, objK] += 10f * triggerPress;
+                // The collision cells on this vertex's triangles move by its share of their height:
+                // 1 at the vertex, down to 0 at the far corners (cells past the last vertex copy it).
+                for (int x = Math.Max(0, (objI - 1) * scaleFactor + 1); x < Math.Min(collisionMapSize, (objI + 1) * scaleFactor); x++)
+                    for (int z = Math.Max(0, (objK - 1) * scaleFactor + 1); z < Math.Min(collisionMapSize, (objK + 1) * scaleFactor); z++) {
+                        float dx = Math.Min(x, (vertexMapSize - 1) * scaleFactor) / (float)scaleFactor - objI;
+                        float dz = Math.Min(z, (vertexMapSize - 1) * scaleFactor) / (float)scaleFactor - objK;
+                        collisionHeightData[x, z] += 10f * triggerPress * Math.Max(0, 1 - Math.Max(Math.Max(Math.Abs(dx), Math.Abs(dz)), Math.Abs(dx - dz)));
+                    }
                 vertices[objK + objI * this.vertexMapSize].Position.Y = this.vertexHeightData[objI, objK];
                 // The normal is cleared because the loop below adds fresh face normals onto it.
                 vertices[objK + objI * this.vertexMapSize].Normal = new Vector3();
@@ -374,10 +384,9 @@ namespace TerrainPrototype.GameObjects {
                         vertices[k + 1 + (i + 1) * this.vertexMapSize].Normal += normal;
                     }
                 }
-                // Only vertices in the loop range are renormalized; the far-corner neighbours got
-                // face normals added but are not renormalized.
-                for (int i = prevX; i < nextX; i++)
-                    for (int k = prevZ; k < nextZ; k++)
+                // Every vertex that got face normals added is renormalized, the nextX/nextZ rows too.
+                for (int i = prevX; i <= nextX; i++)
+                    for (int k = prevZ; k <= nextZ; k++)
                         this.vertices[k + i * this.vertexMapSize].Normal.Normalize();
 
                 // Update must receive this flag for the vertex buffer to be reuploaded.
