@@ -766,6 +766,7 @@ namespace TerrainPrototype
             //Draw Particles
 
             particleList.matView = ModelViewMatrix;            
+            particleList.matProjection = ProjectionMatrix;
             particleList.Draw();
 
             // Now draw the other players in the view port
@@ -789,6 +790,7 @@ namespace TerrainPrototype
                         foreach (BasicEffect effect in mesh.Effects)
                         {
                             effect.View = ModelViewMatrix;
+                            effect.Projection = ProjectionMatrix;
                         }
                     }
 
@@ -804,6 +806,7 @@ namespace TerrainPrototype
                         foreach (BasicEffect effect in mesh.Effects)
                         {
                             effect.View = ModelViewMatrix;
+                            effect.Projection = ProjectionMatrix;
                         }
                     }
 

@@ -141,6 +141,10 @@ namespace TerrainPrototype.Tests
             Assert.Equal(3, trace.Frame(5).Count(line => line.Contains("viewport 400,300,400,300 effect BasicEffect model _models/test")));
             Assert.Equal(new[] { "0,0,800,600" }, Viewports(trace, 6));
             Assert.DoesNotContain(trace.Frame(6), line => line.Contains("model _models/test"));
+
+            // A boulder 6 units to player 2's side is projected with the wide viewport's aspect.
+            string[] thrown = Play("pad1 pad2 A", "pad1 pad2 A", "pad1 pad2 Tab");
+            Assert.Equal(-6 / Math.Tan(Math.PI / 8) * 300 / 800, thrown.Last(bottom + "effect Shaders/ConsolidatedShaders", "boulderxWorldViewProjection", 3)[0], 0.01);
         }
 
         static string[] Viewports(string[] trace, int frame)
