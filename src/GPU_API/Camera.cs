@@ -124,9 +124,8 @@ namespace TerrainPrototype.GPU_API
             this.rotation = new Vector3(MathHelper.ToRadians(rot.X),
                                    MathHelper.ToRadians(rot.Y),
                                    MathHelper.ToRadians(rot.Z));
-            // Looks from pos toward -rot - pos; e.g. pos (0,5,10) and rot (0,0,0) gives target
-            // (0,-5,-10).
-            viewMatrix = Matrix.CreateLookAt(pos, -reference - position, new Vector3(0.0f, 1.0f, 0.0f));
+            // Looks from pos toward the reference point rot.
+            viewMatrix = Matrix.CreateLookAt(pos, reference, new Vector3(0.0f, 1.0f, 0.0f));
         }
     }
 }

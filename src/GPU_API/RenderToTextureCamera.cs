@@ -27,15 +27,15 @@ namespace TerrainPrototype.GPU_API
 
         public void clearDevice(GraphicsDeviceManager graphics)
         {
-            // Depth is cleared to 0, not 1, so an ordinary less-equal depth test would reject
-            // everything drawn after.
-            graphics.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.CornflowerBlue, 0, 0);
+            // Depth is cleared to 1, the far plane, so an ordinary less-equal depth test passes
+            // what is drawn after.
+            graphics.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.CornflowerBlue, 1, 0);
         }
         
-        public void enableCamera(GraphicsDeviceManager graphics, RenderTarget2D target)
+        public void enableCamera(GraphicsDeviceManager graphics)
         {
-            // Binds the target passed in, which need not be the one this object created.
-            graphics.GraphicsDevice.SetRenderTarget(0, target);
+            // Binds this object's own target, the one develope resolves.
+            graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
         }
 
         public void disableCamera(GraphicsDeviceManager graphics)
@@ -43,11 +43,10 @@ namespace TerrainPrototype.GPU_API
             graphics.GraphicsDevice.SetRenderTarget(0, null);
         }
 
-        public void develope(GraphicsDeviceManager graphics, Texture2D textureRenderedTo)
+        public void develope(GraphicsDeviceManager graphics, out Texture2D textureRenderedTo)
         {
             graphics.GraphicsDevice.ResolveRenderTarget(0);
-            // This only changes the local copy of the parameter; the caller's texture reference
-            // stays the same.
+            // Handed back to the caller through the out parameter.
             textureRenderedTo = renderTarget.GetTexture();
         }
 

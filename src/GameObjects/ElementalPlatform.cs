@@ -83,9 +83,9 @@ namespace TerrainPrototype.GameObjects
                         matrix *= Matrix.CreateRotationY(MathHelper.ToRadians(90.0f));
                     break;
                 case MOVABLE_STATE.VERTICAL: //sets the platform to a horizontal rotation for use when the player lifts or drops it
-                    // A look-at matrix pointing straight down reorients the model; it includes a
-                    // translation by the position, which the later translation adds to.
-                    matrix *= Matrix.CreateLookAt(position, position + new Vector3(0, -1, 0), Vector3.Backward);
+                    // A look-at matrix pointing straight down from the origin reorients the model
+                    // with no translation, so only the later translation places it.
+                    matrix *= Matrix.CreateLookAt(Vector3.Zero, new Vector3(0, -1, 0), Vector3.Backward);
                     break;
                 default:
                     break;
