@@ -32,8 +32,8 @@ namespace TerrainPrototype {
             V.copy(copyFrom.V);
             N.copy(copyFrom.N);
             // move reference vectors to new location
-            CameraPosition = copyFrom.CameraPosition + Vector3.Zero;
-            ReferencePosition = copyFrom.ReferencePosition + Vector3.Zero;
+            CameraPosition = copyFrom.CameraPosition;
+            ReferencePosition = copyFrom.ReferencePosition;
         }
         public Camera(CAM_MODE m, float x, float y, float z) {
             init(m, x, y, z);

@@ -298,7 +298,7 @@ namespace TerrainPrototype
         {
             // Aspect comes from viewport 0. All viewports share one size, so any of them gives the
             // same value.
-            aspectRatio = (float)1f * viewport[0].Width / viewport[0].Height;
+            aspectRatio = 1f * viewport[0].Width / viewport[0].Height;
 
             CheckForNewControllers();
 
@@ -849,9 +849,7 @@ namespace TerrainPrototype
 
         public mVector(mVector copyFrom)
         {
-            // Vector3 is a value type, so assigning it already copies the components. Adding
-            // Vector3.Zero leaves the value unchanged.
-            vector = copyFrom.vector + Vector3.Zero;
+            vector = copyFrom.vector;
             azim = copyFrom.azim;
             colat = copyFrom.colat;
         }
