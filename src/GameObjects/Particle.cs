@@ -37,7 +37,7 @@ namespace TerrainPrototype.GameObjects
             isMoving = true;
         }
 
-        public bool Update(int SIZE, float[,] vertexHeightData)
+        public bool Update(int collisionMapSize, float[,] collisionHeightData)
         {
             if (isMoving)
             {
@@ -56,11 +56,11 @@ namespace TerrainPrototype.GameObjects
                 int indexZ = (int)Position.Z;
                 // Index 0 is excluded, and positions outside the grid never hit the ground, so
                 // those boulders fly until the range limit.
-                if (indexX > 0 && indexX < SIZE && indexZ > 0 && indexZ < SIZE)
+                if (indexX > 0 && indexX < collisionMapSize && indexZ > 0 && indexZ < collisionMapSize)
                 {
                     // Grid lookup by truncated X and Z, with no interpolation between height
                     // samples.
-                    if (Position.Y <= vertexHeightData[indexX, indexZ])
+                    if (Position.Y <= collisionHeightData[indexX, indexZ])
                     {
                         isMoving = false;
                         // Stopped boulders stay in the list and keep drawing; the shader is told

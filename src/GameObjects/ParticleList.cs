@@ -56,15 +56,15 @@ namespace TerrainPrototype.GameObjects
         }
 
         /// <summary>
-        /// SIZE and vertexHeightData are passed straight to each boulder's ground test.
+        /// collisionMapSize and collisionHeightData are passed straight to each boulder's ground test.
         /// </summary>
-        public void Update(int SIZE, float[,] vertexHeightData)
+        public void Update(int collisionMapSize, float[,] collisionHeightData)
         {
             if (boulderCount > 0)
             {
                 for (int i = 0; i < boulderCount; i++)
                 {
-                    if (!boulderList[i].Update(SIZE, vertexHeightData))
+                    if (!boulderList[i].Update(collisionMapSize, collisionHeightData))
                     {
                         // Removing shifts later items down, so i is stepped back to visit the one
                         // that moved into this slot.
