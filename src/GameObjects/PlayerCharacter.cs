@@ -72,26 +72,24 @@ namespace TerrainPrototype.GameObjects {
                 * Matrix.CreateRotationX((float)camera.N.azim) * Matrix.CreateRotationY((float)(camera.N.colat + Math.PI))
                 * Matrix.CreateTranslation(camera.CameraPosition);
             // Here's where all the matrix stuff happens!
-            BasicEffect tempEffect;
             foreach (ModelMesh mesh in this.model.Meshes) {
-                foreach (Effect effect in mesh.Effects) {
-                    tempEffect = (BasicEffect)effect;
-                    tempEffect.EnableDefaultLighting();
+                foreach (BasicEffect effect in mesh.Effects) {
+                    effect.EnableDefaultLighting();
                     // Player indices other than 0 and 1 keep whatever ambient colour the effect
                     // already had.
                     switch (playerIndex) {
                         case 0:  // player 0 gets a red hue
-                            tempEffect.AmbientLightColor = new Vector3(0.5f, 0f, 0f);
+                            effect.AmbientLightColor = new Vector3(0.5f, 0f, 0f);
                             break;
                         case 1: // player 1 gets a blue hue
-                            tempEffect.AmbientLightColor = new Vector3(0f, 0f, 0.5f);
+                            effect.AmbientLightColor = new Vector3(0f, 0f, 0.5f);
                             break;
                     }
                     // The view and projection matrices get passed into the effect (shader), along with our current composite transformation
                     //   matrix.
-                    tempEffect.View = matView;
-                    tempEffect.Projection = matProjection;
-                    tempEffect.World = matrix;
+                    effect.View = matView;
+                    effect.Projection = matProjection;
+                    effect.World = matrix;
                 }
                 mesh.Draw();
             }
