@@ -188,11 +188,9 @@ namespace TerrainPrototype.GameObjects {
             // The height at 0.1, 0 lies on the ramp from 0 to 1, the height at 0, 0.1 on the ramp from 0 to 2,
             // and inside the square it follows the mesh's two triangles, split along the diagonal from 0 to 3
             // --> Thus accounting for all four of the values above, with no step at the squares' borders.
-            int i2 = 0; int q;
             float d1, d2, d3, cd1, cd2, a1, a2;
             for (int i = 0; i < vertexMapSize; i++) { // x
-                q = 0;
-                for (; q < vertexMapSize; q++) { // z
+                for (int q = 0; q < vertexMapSize; q++) { // z
                     d1 = 0.0f; d2 = 0.0f; d3 = 0.0f;
                     // if we are at a normal point in our heightmap
                     if (i != vertexMapSize - 1 && q != vertexMapSize - 1) {
@@ -207,7 +205,7 @@ namespace TerrainPrototype.GameObjects {
                             d2 = this.vertexHeightData[i, q + 1] - this.vertexHeightData[i, q];
                         else if (q == vertexMapSize - 1) d1 = this.vertexHeightData[i + 1, q] - this.vertexHeightData[i, q];
                     }
-                    for (i2 = 0; i2 < scaleFactor; i2++) {
+                    for (int i2 = 0; i2 < scaleFactor; i2++) {
                         for (int q2 = 0; q2 < scaleFactor; q2++) {
                             // With scaleFactor 8 and i2 = 4, cd1 = 0.5, so a1 sits halfway up the
                             // X slope.
@@ -316,10 +314,10 @@ namespace TerrainPrototype.GameObjects {
             for (int i = 0; i < this.range; i++) {
                 tempPosition += lookDirection;
 
-                // A coordinate of size*scaleFactor or more is off the collision array, as in the
+                // A coordinate of collisionMapSize or more is off the collision array, as in the
                 // other bounds tests.
-                if (tempPosition.X < 0 || tempPosition.X >= this.vertexMapSize * this.scaleFactor ||
-                    tempPosition.Z >= this.vertexMapSize * this.scaleFactor || tempPosition.Z < 0) {
+                if (tempPosition.X < 0 || tempPosition.X >= this.collisionMapSize ||
+                    tempPosition.Z >= this.collisionMapSize || tempPosition.Z < 0) {
                     // Off-map steps are skipped rather than ending the march, so a ray can
                     // re-enter the map.
                     continue;
