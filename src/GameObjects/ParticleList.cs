@@ -17,10 +17,11 @@ namespace TerrainPrototype.GameObjects
         List<Particle> boulderList;
         public bool isOnFire = true;
         public Matrix matProjection, matView;
+        Texture2D fireMap;
         /// <summary>
         /// Must always equal boulderList.Count; the loops index by this counter, not by the list.
         /// </summary>
-        Texture2D fireMap;int boulderCount;
+        int boulderCount;
         public float boulderFireWaveRadius = 0.0f;
         /// <summary>
         /// Fixed seed, so the flicker sequence is the same every run.
